@@ -232,6 +232,7 @@ namespace KNmParinBD.Tests
             CaerSesion();
             Assert.Contains("inactividad", Assert.Throws<COMException>(
                 () => parin.Generic(new object[] { "a" }, out salida)).Message);
+            parin.Dispose();
         }
 
         [Fact]
@@ -256,11 +257,6 @@ namespace KNmParinBD.Tests
             parin.Dispose();
             object salida;
             Assert.Throws<COMException>(() => parin.Generic(DBNull.Value, out salida));
-            parin.Set_Appserver("127.0.0.1", puerto.ToString());
-            Entrar("ana");
-            CaerSesion();
-            Assert.Throws<COMException>(() => parin.Generic(DBNull.Value, out salida));
-            parin.Dispose();
         }
     }
 }
