@@ -14,8 +14,8 @@ namespace KNmParinBD
     public class KNmParin : IKNmParin, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Session channel created by Set_Appserver. It is replaced on every reconnect, so the
-        /// service session restarts with it.
+        /// Session channel created by Set_Appserver. It is replaced, and the old one aborted, on
+        /// every reconnect, so the service session restarts with it.
         /// </summary>
         IKNmParinWCF com;
         /// <summary>
@@ -287,12 +287,15 @@ namespace KNmParinBD
 
         #region Implementation of IKNmParin
         /// <summary>
-        /// The two values are stored so InicializaServer can rebuild the channel later.
+        /// The two values are stored so InicializaServer can rebuild the channel later. A previous
+        /// channel is aborted, as its session may already have dropped.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)this.com).Abort();
             com = new ServiceWrapper<IKNmParinWCF>(valueA,valueB).Channel;
         }
         /// <summary>
