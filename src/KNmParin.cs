@@ -1,8 +1,7 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KactusDiscovery;   
+using KactusDiscovery;
 using KNmParinBD.ServiceReference;
 
 namespace KNmParinBD
@@ -97,12 +96,12 @@ namespace KNmParinBD
                 CommandText = "";
             // DBNull becomes an empty string, and the else branch below then wraps it. For
             // example, DBNull becomes the one-element array [""].
-            if (Params is System.DBNull)
+            if (Params is DBNull)
                 Params = "";
             object[] a;
             // The service expects an object[]. A single non-array value is wrapped into a
             // one-element array.
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
                 a = (object[])Params;
             else
             {
@@ -145,7 +144,7 @@ namespace KNmParinBD
             object[] a ;
             // Any value that is not DBNull must already be an object[]. This cast runs outside the
             // try, so another type throws InvalidCastException without COM wrapping.
-            if (!(Data is System.DBNull))
+            if (!(Data is DBNull))
                 a= (object[])Data;
             else
             {
@@ -340,7 +339,7 @@ namespace KNmParinBD
         {
             object[] X;
             // DBNull becomes the one-element array [""]. Any other value must be an object[].
-            if (pDataIN is System.DBNull) { X = new object[1]; X[0] = ""; }
+            if (pDataIN is DBNull) { X = new object[1]; X[0] = ""; }
             else
                 X = (object[])pDataIN;
             try
@@ -509,7 +508,7 @@ namespace KNmParinBD
                 pDataOUT = d_salida;
                 return result;
             }
-            catch (System.ServiceModel.FaultException e)
+            catch (FaultException e)
             {
                 throw new COMException(e.Message);
             }
