@@ -98,21 +98,21 @@ namespace KNmParinBD
             // example, DBNull becomes the one-element array [""].
             if (Params is DBNull)
                 Params = "";
-            object[] a;
+            object[] d_entrada;
             // The service expects an object[]. A single non-array value is wrapped into a
             // one-element array.
             if (Params is object[])
-                a = (object[])Params;
+                d_entrada = (object[])Params;
             else
             {
-                a = new object[1];
-                a[0] = Params;
+                d_entrada = new object[1];
+                d_entrada[0] = Params;
             }
             try
             {
-                object o = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref a, ref OwnerData);
+                object o = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref d_entrada, ref OwnerData);
                 // Params is reset to an empty string after every successful call. The array the
-                // service returns in a is not copied back to the caller.
+                // service returns in d_entrada is not copied back to the caller.
                 Params = "";
                 return o;
             }
@@ -123,14 +123,14 @@ namespace KNmParinBD
             catch (CommunicationException e)
             {
                 InicializaServer();
-                object o = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref a, ref OwnerData);
+                object o = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref d_entrada, ref OwnerData);
                 Params = "";
                 return o;
             }
             catch (TimeoutException e)
             {
                 InicializaServer();
-                object o = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref a, ref OwnerData);
+                object o = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref d_entrada, ref OwnerData);
                 Params = "";
                 return o;
             }
@@ -141,20 +141,20 @@ namespace KNmParinBD
         }
         public object AS_DataRequest(String ProviderName, object Data)
         {
-            object[] a ;
+            object[] d_entrada;
             // Any value that is not DBNull must already be an object[]. This cast runs outside the
             // try, so another type throws InvalidCastException without COM wrapping.
             if (!(Data is DBNull))
-                a= (object[])Data;
+                d_entrada = (object[])Data;
             else
             {
-                a = new object[1];
-                a[0]="";
+                d_entrada = new object[1];
+                d_entrada[0] = "";
             }
 
             try
             {
-                return com.AS_DataRequest(ProviderName, a );
+                return com.AS_DataRequest(ProviderName, d_entrada);
             }
             catch (FaultException e)
             {
@@ -163,7 +163,7 @@ namespace KNmParinBD
             catch (CommunicationException e)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, a );
+                return com.AS_DataRequest(ProviderName, d_entrada);
             }
             catch (TimeoutException e)
             {
@@ -308,9 +308,9 @@ namespace KNmParinBD
                 // The input is stored before the cast, so even a value that then fails the cast
                 // becomes the one InicializaServer replays.
                 g_data_in = p_data_in;
-                object[] X = (object[])p_data_in;
+                object[] d_entrada = (object[])p_data_in;
                 object[] d_salida;
-                int result = com.ProgramLogin(X, out d_salida, out p_txtError);
+                int result = com.ProgramLogin(d_entrada, out d_salida, out p_txtError);
                 p_data_out = d_salida;
                 return result;
             }
@@ -337,15 +337,15 @@ namespace KNmParinBD
         }
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] X;
+            object[] d_entrada;
             // DBNull becomes the one-element array [""]. Any other value must be an object[].
-            if (pDataIN is DBNull) { X = new object[1]; X[0] = ""; }
+            if (pDataIN is DBNull) { d_entrada = new object[1]; d_entrada[0] = ""; }
             else
-                X = (object[])pDataIN;
+                d_entrada = (object[])pDataIN;
             try
             {
                 object[] d_salida;
-                int result = com.Generic(X, out d_salida);
+                int result = com.Generic(d_entrada, out d_salida);
                 pDataOUT = d_salida;
                 return result;
             }
@@ -444,8 +444,8 @@ namespace KNmParinBD
         {
             try
             {
-                object[] X = (object[])pDataIN;
-                int result = com.GenerarRMT(X);
+                object[] d_entrada = (object[])pDataIN;
+                int result = com.GenerarRMT(d_entrada);
                 return result;
             }
             catch (FaultException e)
@@ -469,8 +469,8 @@ namespace KNmParinBD
         {
             try
             {
-                object[] X = (object[])pDataIN;
-                com.AsignaEmpresa(X);
+                object[] d_entrada = (object[])pDataIN;
+                com.AsignaEmpresa(d_entrada);
             }
             catch (FaultException e)
             {
