@@ -445,8 +445,7 @@ namespace KNmParinBD
             try
             {
                 object[] d_entrada = (object[])pDataIN;
-                int result = com.GenerarRMT(d_entrada);
-                return result;
+                return com.GenerarRMT(d_entrada);
             }
             catch (FaultException e)
             {
