@@ -38,7 +38,7 @@ namespace KNmParinBD
                 throw new COMException(g_Txterror);
             }
         }
-        
+
         #region Implementation of Midas.IAppServer
 
         /// <summary>
@@ -200,9 +200,6 @@ namespace KNmParinBD
         }
         public object AS_GetParams(String ProviderName, ref object OwnerData)
         {
-
-
-
             try
             {
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -227,9 +224,6 @@ namespace KNmParinBD
         }
         public object AS_RowRequest(String ProviderName, object Row, int RequestType, ref object OwnerData)
         {
-
-
-
             try
             {
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -259,7 +253,6 @@ namespace KNmParinBD
         /// </summary>
         public void AS_Execute(String ProviderName, String CommandText, ref object Params, ref object OwnerData)
         {
-
             try
             {
                 com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
@@ -496,7 +489,6 @@ namespace KNmParinBD
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
             object[] d_entrada;
-            
 
             try
             {
@@ -529,7 +521,7 @@ namespace KNmParinBD
                 d_entrada = (object[])pDataIN;
                 int result = com.EjecutarSQL(d_entrada, out d_salida, out pStError);
                 pDataOUT = d_salida;
-                return result; 
+                return result;
             }
             catch (Exception e)
             {
@@ -545,7 +537,6 @@ namespace KNmParinBD
         /// </summary>
         private void OnChannelFaulted(object sender, EventArgs e)
         {
-
         }
 
         public void Dispose()
@@ -563,8 +554,6 @@ namespace KNmParinBD
                     ((IClientChannel)this.com).Close();
                 }
             }
-
         }
-
     }
 }
